@@ -1,0 +1,15 @@
+namespace Z1FirmwareUpgrade.Util
+{
+    enum ErrorCodes
+    {
+        EXITGOOD = 0,
+        BADUSAGE,
+        CANTOPENFILE,
+        LINEERROR,
+        EARLYEOF,
+        FILEEXIST,
+        LINE_NOCOLON,
+        LINE_BADBYTEVAL,
+        BADCRC
+    }
+}
