@@ -118,7 +118,7 @@ namespace Z1FirmwareUpgrade
             int retval = 0;
             byte[] ret;
 
-            if (false == deviceHandler.Device.Z1_EventsUpload_GetNumberOfRecords(ref retval))
+            if (false == deviceHandler.Device.Z1_EventsUpload_GetNumberOfRecords(out retval))
                 retval = -1;
 
             return retval;
@@ -135,7 +135,7 @@ namespace Z1FirmwareUpgrade
 
             while (contblock == true)
             {
-                if (deviceHandler.Device.Z1_EventsUpload_Next(ref ret) == false)
+                if (deviceHandler.Device.Z1_EventsUpload_Next(out ret) == false)
                 {
                     return false;
                 }

@@ -1,0 +1,37 @@
+using System;
+using Xunit;
+using Z1_DatabaseHandler;
+
+namespace Z1DeviceLibrary.Tests
+{
+    public class Z1DatabaseTests
+    {
+        [Fact]
+        public void AddRecordKeepsOnlyTheLowSevenBitsOfTheType()
+        {
+            Z1_Database db = new Z1_Database();
+
+            db.AddRecord(new Z1_DatabaseRecord((Z1_DatabaseRecordTypes)(0x80 | 10)));
+            db.AddRecord(new Z1_DatabaseRecord(Z1_DatabaseRecordTypes.STP_ACTION));
+
+            Assert.Equal(Z1_DatabaseRecordTypes.START_TREATMENT, db.Entries[0].Type);
+            Assert.Equal(Z1_DatabaseRecordTypes.STP_ACTION, db.Entries[1].Type);
+        }
+
+        [Fact]
+        public void RecordLaysOutTypeNumberDataAndDateTimeIn16Bytes()
+        {
+            Z1_Database db = new Z1_Database();
+            Z1_DatabaseRecord rec = new Z1_DatabaseRecord(Z1_DatabaseRecordTypes.STOP_TREATMENT);
+            rec.Number = 7;
+            rec.DataByte[0] = 0xAA;
+            rec.DataByte[13] = 0xBB;
+
+            db.AddDateTimeToRecord(rec, new DateTime(2023, 1, 25, 15, 13, 22));
+            byte[] bytes;
+            db.RecordToByteArray(rec, out bytes);
+
+            Assert.Equal(new byte[] { 11, 7, 0xAA, 0, 0, 0, 0, 0, 1, 25, 23, 15, 13, 22, 0, 0xBB }, bytes);
+        }
+    }
+}
