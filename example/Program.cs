@@ -12,6 +12,7 @@ namespace Z1Example
     class PrintingListener : Z1DeviceEventListener
     {
         public ManualResetEventSlim Connected = new ManualResetEventSlim();
+        public ManualResetEventSlim Finished = new ManualResetEventSlim();
 
         public void OnDeviceConnected()
         {
@@ -32,6 +33,10 @@ namespace Z1Example
         public void OnStatusUpdate(string status)
         {
             Console.WriteLine("OnStatusUpdate: " + status);
+            if (status == "Upgrade Completed Successfully!" || status.StartsWith("Failed"))
+            {
+                this.Finished.Set();
+            }
         }
     }
 
@@ -55,6 +60,8 @@ namespace Z1Example
             Console.WriteLine("SendDate: " + handler.SendDate());
             Console.WriteLine("checkVersion: " + handler.checkVersion());
             Console.WriteLine("SaveDb: " + handler.SaveDb(args[0]).Result + ", dbFile: " + handler.dbFile);
+            Console.WriteLine("StartUpgrade: " + handler.StartUpgrade().Result);
+            listener.Finished.Wait();
         }
     }
 }

@@ -80,5 +80,34 @@ namespace Z1DeviceLibrary.Tests
             Assert.False(this.z1.Handler.RestoreDb(file + ".missing").Result);
             Assert.Equal("Failed(couldn't read from file): Power Cycle Z1 and Try Again!", this.z1.Listener.Statuses.Last());
         }
+
+        private void WaitForStatus(string status)
+        {
+            Assert.True(SpinWait.SpinUntil(() => this.z1.Listener.Statuses.Contains(status), 120000));
+            Thread.Sleep(1000); // the upgrade's last steps follow the status
+        }
+
+        [Fact]
+        public void StartUpgradeWritesTheImageRestoresTheRecordsAndChecksTheVersion()
+        {
+            byte[][] saved = { Record(10, 0), Record(11, 1) };
+            this.z1.Device.Records = saved.ToList();
+            this.z1.Device.FirmwareVersion = new byte[] { 2, 1, 0, 4 };
+            Assert.True(this.z1.Handler.SaveDb(Directory.CreateTempSubdirectory().FullName).Result);
+            this.z1.Listener.Statuses.Clear();
+
+            Assert.True(this.z1.Handler.StartUpgrade().Result);
+            this.WaitForStatus("Upgrade Completed Successfully!");
+
+            Assert.DoesNotContain(this.z1.Listener.Statuses, s => s.StartsWith("Failed"));
+            byte[] image = new ProgramData().appDataForUpgrade;
+            Assert.Equal(image.Length, this.z1.Device.Flash.Count);
+            Assert.Equal(image, Enumerable.Range(0, image.Length).Select(a => this.z1.Device.Flash[a]));
+            Assert.Equal(saved, this.z1.Device.Records);
+
+            this.z1.Device.FirmwareVersion = new byte[] { 2, 1, 0, 3 };
+            Assert.True(this.z1.Handler.StartUpgrade().Result);
+            this.WaitForStatus("Failed: Version Mismatch!");
+        }
     }
 }
