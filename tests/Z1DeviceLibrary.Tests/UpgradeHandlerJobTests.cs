@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 using Z1Connect;
 
@@ -32,6 +33,7 @@ namespace Z1DeviceLibrary.Tests
             this.z1.Device.PluggedIn = false;
             Assert.True(SpinWait.SpinUntil(() => this.z1.Listener.Disconnects == 1, 10000));
             Assert.False(this.z1.Handler.DeviceConnected());
+            Assert.Null(this.z1.Handler.GetDevice());
 
             this.z1.Device.PluggedIn = true;
             Assert.True(SpinWait.SpinUntil(() => this.z1.Listener.Connects == connects + 1, 10000));
@@ -51,13 +53,13 @@ namespace Z1DeviceLibrary.Tests
         }
 
         [Fact]
-        public void SaveDbWritesTheDeviceRecordsToTheFileDbFileNames()
+        public async Task SaveDbWritesTheDeviceRecordsToTheFileDbFileNames()
         {
             string folder = Directory.CreateTempSubdirectory().FullName;
             this.z1.Device.Records = new[] { Record(10, 0), Record(11, 1), Record(100, 2) }.ToList();
             this.z1.Listener.Progress.Clear();
 
-            Assert.True(this.z1.Handler.SaveDb(folder).Result);
+            Assert.True(await this.z1.Handler.SaveDb(folder));
 
             Assert.Equal(folder, Path.GetDirectoryName(this.z1.Handler.dbFile));
             Assert.Matches(@"^NitelogData_\d\d-\d\d-\d{4}-\d\d\.\d\d\.\d\d\.zdb$", Path.GetFileName(this.z1.Handler.dbFile));
@@ -66,18 +68,18 @@ namespace Z1DeviceLibrary.Tests
         }
 
         [Fact]
-        public void RestoreDbReplacesTheDeviceRecordsWithTheFiles()
+        public async Task RestoreDbReplacesTheDeviceRecordsWithTheFiles()
         {
             string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "saved.zdb");
             File.WriteAllBytes(file, Record(9, 0).Concat(Record(12, 1)).ToArray());
             this.z1.Device.Records = new[] { Record(10, 5) }.ToList();
 
-            Assert.True(this.z1.Handler.RestoreDb(file).Result);
+            Assert.True(await this.z1.Handler.RestoreDb(file));
             Assert.Equal(new[] { Record(9, 0), Record(12, 1) }, this.z1.Device.Records);
 
-            Assert.False(this.z1.Handler.RestoreDb(null).Result);
+            Assert.False(await this.z1.Handler.RestoreDb(null));
             Assert.Equal("Failed(no db file): Please try again", this.z1.Listener.Statuses.Last());
-            Assert.False(this.z1.Handler.RestoreDb(file + ".missing").Result);
+            Assert.False(await this.z1.Handler.RestoreDb(file + ".missing"));
             Assert.Equal("Failed(couldn't read from file): Power Cycle Z1 and Try Again!", this.z1.Listener.Statuses.Last());
         }
 
@@ -88,15 +90,15 @@ namespace Z1DeviceLibrary.Tests
         }
 
         [Fact]
-        public void StartUpgradeWritesTheImageRestoresTheRecordsAndChecksTheVersion()
+        public async Task StartUpgradeWritesTheImageRestoresTheRecordsAndChecksTheVersion()
         {
             byte[][] saved = { Record(10, 0), Record(11, 1) };
             this.z1.Device.Records = saved.ToList();
             this.z1.Device.FirmwareVersion = new byte[] { 2, 1, 0, 4 };
-            Assert.True(this.z1.Handler.SaveDb(Directory.CreateTempSubdirectory().FullName).Result);
+            Assert.True(await this.z1.Handler.SaveDb(Directory.CreateTempSubdirectory().FullName));
             this.z1.Listener.Statuses.Clear();
 
-            Assert.True(this.z1.Handler.StartUpgrade().Result);
+            Assert.True(await this.z1.Handler.StartUpgrade());
             this.WaitForStatus("Upgrade Completed Successfully!");
 
             Assert.DoesNotContain(this.z1.Listener.Statuses, s => s.StartsWith("Failed"));
@@ -106,7 +108,7 @@ namespace Z1DeviceLibrary.Tests
             Assert.Equal(saved, this.z1.Device.Records);
 
             this.z1.Device.FirmwareVersion = new byte[] { 2, 1, 0, 3 };
-            Assert.True(this.z1.Handler.StartUpgrade().Result);
+            Assert.True(await this.z1.Handler.StartUpgrade());
             this.WaitForStatus("Failed: Version Mismatch!");
         }
     }
