@@ -105,11 +105,15 @@ namespace Z1Connect
                     data = new byte[] { 1 };
                     break;
                 case Z1Messages.MSG_EventsUpload_Next:
-                    data = new byte[this.uploadIndex < this.Records.Count ? 17 : 1];
-                    if (data.Length > 1)
+                    if (this.uploadIndex < this.Records.Count)
                     {
+                        data = new byte[17];
                         data[0] = 1;
                         Array.Copy(this.Records[this.uploadIndex++], 0, data, 1, 16);
+                    }
+                    else
+                    {
+                        data = new byte[] { 0 };
                     }
                     break;
                 case Z1Messages.MSG_EventsDownload_Start:
