@@ -174,6 +174,7 @@ namespace Z1FirmwareUpgrade
                 // open the file
                 using (var stream = await file.OpenAsync(PCLStorage.FileAccess.ReadAndWrite).ConfigureAwait(false))
                 {
+                    stream.SetLength(0);
                     var writerF = new System.IO.BinaryWriter(stream);
 
                     foreach (Z1_DatabaseHandler.Z1_DatabaseRecord rec in DB.Entries)

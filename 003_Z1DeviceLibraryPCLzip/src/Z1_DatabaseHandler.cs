@@ -80,6 +80,7 @@ namespace Z1_DatabaseHandler
             Z1_DatabaseRecord nRec = new Z1_DatabaseRecord(Z1_DatabaseRecordTypes.HEADER);
             DateTime now = System.DateTime.Now;
             AddDateTimeToRecord(nRec, now);
+            AddRecord(nRec);
         }
 
         /// <summary>
@@ -93,6 +94,7 @@ namespace Z1_DatabaseHandler
 
             Z1_DatabaseRecord nRec = new Z1_DatabaseRecord(Z1_DatabaseRecordTypes.HEADER);
             AddDateTimeToRecord(nRec, now);
+            AddRecord(nRec);
         }
 
         public void RecordToByteArray(Z1_DatabaseRecord tRec, out byte[] tRecArray)

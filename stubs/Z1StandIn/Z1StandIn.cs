@@ -1,6 +1,7 @@
 // Stand-in Z1: no Z1 is plugged into these machines, so this simulated one answers for the device.
 // It is both the Z1DeviceFinder and the Z1Comm of one Z1 and answers each request from its own state,
-// as ../shared/JOBS.md specifies. Its state is public for the caller that sets up a run.
+// as ../shared/JOBS.md specifies. Its state is public for the caller that sets up a run; RejectPacketAt
+// makes it reject the upgrade packet at that address once with NAK, as a Z1 does one that came in damaged.
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +15,7 @@ namespace Z1Connect
         public byte[] FirmwareVersion = new byte[4];
         public List<byte[]> Records = new List<byte[]>();
         public Dictionary<int, byte> Flash = new Dictionary<int, byte>();
+        public int RejectPacketAt = -1;
 
         private TimeSpan clockOffset;
         private int uploadIndex;
@@ -128,6 +130,12 @@ namespace Z1Connect
                     break;
                 case Z1Messages.MSG_FirmwareUpgrade_NextPacket:
                     int address = (payload[0] << 16) + (payload[1] << 8) + payload[2];
+                    if (address == this.RejectPacketAt)
+                    {
+                        this.RejectPacketAt = -1;
+                        reply[0] = Z1Messages.MSG_Nak;
+                        return reply;
+                    }
                     for (int i = 3; i < payload.Length; i++)
                     {
                         this.Flash[address + i - 3] = payload[i];

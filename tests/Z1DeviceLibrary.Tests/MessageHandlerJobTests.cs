@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 using Z1Connect;
 using Z1FirmwareUpgrade;
@@ -41,6 +43,21 @@ namespace Z1DeviceLibrary.Tests
 
             this.device.PluggedIn = false;
             Assert.Equal(-1, this.messages.getNumberRecordsFromZ1());
+        }
+
+        [Fact]
+        public async Task WriteToFileLeavesOnlyTheRecordsJustRead()
+        {
+            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "saved.zdb");
+            File.WriteAllBytes(file, new byte[48]);
+            byte[] record = { 10, 3, 1, 2, 3, 4, 5, 6, 12, 10, 26, 22, 53, 9, 8, 7 };
+            this.device.Records.Add(record);
+
+            Assert.True(this.messages.checkOkToGetRecordsFromZ1());
+            Assert.True(this.messages.getRecordsFromZ1());
+            Assert.True(await this.messages.WriteToFile(file));
+
+            Assert.Equal(record, File.ReadAllBytes(file));
         }
 
         [Fact]

@@ -97,6 +97,7 @@ namespace Z1DeviceLibrary.Tests
             this.z1.Device.FirmwareVersion = new byte[] { 2, 1, 0, 4 };
             Assert.True(await this.z1.Handler.SaveDb(Directory.CreateTempSubdirectory().FullName));
             this.z1.Listener.Statuses.Clear();
+            this.z1.Device.RejectPacketAt = 32;
 
             Assert.True(await this.z1.Handler.StartUpgrade());
             this.WaitForStatus("Upgrade Completed Successfully!");
@@ -108,8 +109,10 @@ namespace Z1DeviceLibrary.Tests
             Assert.Equal(saved, this.z1.Device.Records);
 
             this.z1.Device.FirmwareVersion = new byte[] { 2, 1, 0, 3 };
+            this.z1.Device.RejectPacketAt = 96;
             Assert.True(await this.z1.Handler.StartUpgrade());
             this.WaitForStatus("Failed: Version Mismatch!");
+            Assert.Equal(image, Enumerable.Range(0, image.Length).Select(a => this.z1.Device.Flash[a]));
         }
     }
 }

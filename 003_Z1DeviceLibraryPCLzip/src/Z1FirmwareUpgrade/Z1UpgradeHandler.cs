@@ -84,6 +84,8 @@ namespace Z1FirmwareUpgrade
                         this.MessageHandler.ResetDevice();
                         break;
                     }
+                    if (ackEnd[0] == 0x15)
+                        continue;
                     /* verify */
                     deviceHandler.Listener.OnStatusUpdate("Verifying Program.");
                     await Task.Delay(4000);
@@ -205,7 +207,7 @@ namespace Z1FirmwareUpgrade
                     }
 
                     if (ackOut[0] == 0x15)
-                        ackOut[1] = 0x01;
+                        continue;
                     int percentComplete = (int)((double)index / (double)upgradeImage.appDataForUpgrade.Length * 100);
                     deviceHandler.Listener.OnUpdateProgress( percentComplete);
 

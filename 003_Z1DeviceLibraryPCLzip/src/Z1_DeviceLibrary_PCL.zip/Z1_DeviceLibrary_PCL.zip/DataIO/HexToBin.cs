@@ -137,6 +137,7 @@ namespace Z1FirmwareUpgrade.Util
             }
             catch (Exception ex)
             {
+                appImagePtr = null;
             }
             finally
             {
