@@ -30,7 +30,7 @@ namespace Z1FirmwareUpgrade
             {
                 try
                 {
-                    dateTime = new DateTime((2000 + recieveArray[2]), (int)recieveArray[3], (int)recieveArray[4], (int)recieveArray[5], (int)recieveArray[6], (int)recieveArray[7]);
+                    dateTime = new DateTime(2000 + recieveArray[2], recieveArray[3], recieveArray[4], recieveArray[5], recieveArray[6], recieveArray[7]);
                 }
                 catch
                 {
@@ -116,7 +116,6 @@ namespace Z1FirmwareUpgrade
         public int getNumberRecordsFromZ1()
         {
             int retval = 0;
-            byte[] ret;
 
             if (false == deviceHandler.Device.Z1_EventsUpload_GetNumberOfRecords(out retval))
                 retval = -1;
@@ -127,10 +126,9 @@ namespace Z1FirmwareUpgrade
 
         public bool getRecordsFromZ1()
         {
-            int retval = 0;
             DB.Init();
             bool contblock = true;
-            byte[] ret = new byte[2];
+            byte[] ret;
             DB.Entries.Clear();
 
             while (contblock == true)
@@ -140,8 +138,7 @@ namespace Z1FirmwareUpgrade
                     return false;
                 }
                 else
-                {                    
-                    retval++;
+                {
                     contblock = Convert.ToBoolean(ret[3]);
                     if (contblock == true)
                     {
@@ -252,12 +249,8 @@ namespace Z1FirmwareUpgrade
             else
             {
                 Task.Delay(4000).Wait(); // we need this delay here to give the Z1 time to prepare the db for receiving..
-                int i = 0;
-                int countSuccess = 0;
                 foreach (Z1_DatabaseHandler.Z1_DatabaseRecord rec in DB.Entries)
                 {
-                    i++;
-
                     byte[] tRecArray;
                     DB.RecordToByteArray(rec, out tRecArray);
 
@@ -265,11 +258,6 @@ namespace Z1FirmwareUpgrade
                     {
                         return false;
                     }
-                    else
-                    {                        
-                        countSuccess++;
-                    }
-
                 }
 
                 if (false == deviceHandler.Device.Z1_EventDownload_Done())

@@ -68,9 +68,8 @@ namespace Z1FirmwareUpgrade
         {
             deviceHandler.Reconnect = false;
             int index;
-            long counter=0;
 
-            for (index = 0; (index) < upgradeImage.appDataForUpgrade.Length ; counter++)
+            for (index = 0; index < upgradeImage.appDataForUpgrade.Length;)
             {
                 if ((index + 32) >= upgradeImage.appDataForUpgrade.Length)
                 {
@@ -195,7 +194,7 @@ namespace Z1FirmwareUpgrade
                 }
                 else
                 {
-                    byte[] data = new byte[32];;
+                    byte[] data = new byte[32];
                     Array.Copy(upgradeImage.appDataForUpgrade, index, data, 0, data.Length);
                     byte[] ackOut ;
                     if (!this.MessageHandler.SendUpgradePacket(index, data, out ackOut))
@@ -208,7 +207,7 @@ namespace Z1FirmwareUpgrade
 
                     if (ackOut[0] == 0x15)
                         continue;
-                    int percentComplete = (int)((double)index / (double)upgradeImage.appDataForUpgrade.Length * 100);
+                    int percentComplete = (int)((double)index / upgradeImage.appDataForUpgrade.Length * 100);
                     deviceHandler.Listener.OnUpdateProgress( percentComplete);
 
                     deviceHandler.Listener.OnStatusUpdate("Writing address: " + index.ToString());
@@ -228,16 +227,13 @@ namespace Z1FirmwareUpgrade
             string name = "NitelogData_" + DateTime.Now.ToString("MM-dd-yyyy-HH.mm.ss") + ".zdb";
             IFile file = await folder.CreateFileAsync(name, CreationCollisionOption.ReplaceExisting);
             dbFile = file.Path;
-            bool flag = this.MessageHandler.checkOkToGetRecordsFromZ1();
-            if (flag)
+            if (this.MessageHandler.checkOkToGetRecordsFromZ1())
             {
                 deviceHandler.Listener.OnUpdateProgress(33);
-                bool flag2 = this.MessageHandler.getRecordsFromZ1();
-                if (flag2)
+                if (this.MessageHandler.getRecordsFromZ1())
                 {
                     deviceHandler.Listener.OnUpdateProgress(66);
-                    bool result = await this.MessageHandler.WriteToFile(dbFile);
-                    if (result)
+                    if (await this.MessageHandler.WriteToFile(dbFile))
                     {
                         this.deviceHandler.Listener.OnUpdateProgress(0);
                         return true;
@@ -254,16 +250,15 @@ namespace Z1FirmwareUpgrade
             if (filePath != null)
             {
                 deviceHandler.Listener.OnUpdateProgress(0);
-                bool r = await this.MessageHandler.ReadfromFile(filePath);
-                if (r == true)
+                if (await this.MessageHandler.ReadfromFile(filePath))
                 {
                     deviceHandler.Listener.OnUpdateProgress(33);
-                    System.Threading.Tasks.Task.Delay(5000).Wait();
+                    Task.Delay(5000).Wait();
                     deviceHandler.Listener.OnUpdateProgress(66);
 
                     if (this.MessageHandler.ResetDB())
                     {
-                        System.Threading.Tasks.Task.Delay(5000).Wait();
+                        Task.Delay(5000).Wait();
                         if (this.MessageHandler.transferDbToZ1())
                         {
                             deviceHandler.Listener.OnUpdateProgress(0);
@@ -280,24 +275,22 @@ namespace Z1FirmwareUpgrade
                         deviceHandler.Listener.OnStatusUpdate("Failed(couldn't reset DB): Power Cycle Z1 and Try Again!");
                         return false;
                     }
-
-               }
+                }
                 else
                 {
                     deviceHandler.Listener.OnStatusUpdate("Failed(couldn't read from file): Power Cycle Z1 and Try Again!");
                     return false;
                 }
-             }
-             else
-             {
-                  deviceHandler.Listener.OnStatusUpdate("Failed(no db file): Please try again");
-                  return false;
-
-             }
+            }
+            else
+            {
+                deviceHandler.Listener.OnStatusUpdate("Failed(no db file): Please try again");
+                return false;
+            }
         }
         public bool checkVersion()
         {
-            byte[] Ver = new byte[4];
+            byte[] Ver;
             this.MessageHandler.GetFirmwareVersion(out Ver);
             if (getVersion(Ver).CompareTo(z1MinVersion) < 0)
             {

@@ -56,8 +56,7 @@ namespace Z1PCConnect
             ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_PnPEntity");
             foreach (ManagementBaseObject mgtObject in searcher.Get())
             {
-                ManagementObject managementObject = (ManagementObject)mgtObject;
-                string s = (string)managementObject.GetPropertyValue("DeviceID");
+                string s = (string)mgtObject.GetPropertyValue("DeviceID");
                 if (s.Contains(pattern))
                     return true;
             }

@@ -78,8 +78,7 @@ namespace Z1_DatabaseHandler
             Entries.Clear();
 
             Z1_DatabaseRecord nRec = new Z1_DatabaseRecord(Z1_DatabaseRecordTypes.HEADER);
-            DateTime now = System.DateTime.Now;
-            AddDateTimeToRecord(nRec, now);
+            AddDateTimeToRecord(nRec, DateTime.Now);
             AddRecord(nRec);
         }
 

@@ -16,10 +16,10 @@ namespace Z1FirmwareUpgrade.Util
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append(":");
             List<byte> list = new List<byte>();
-            list.Add((byte)(0x02));
-            list.Add((byte)(0x00));
-            list.Add((byte)(0x00));
-            list.Add((byte)(0x04));
+            list.Add(0x02);
+            list.Add(0x00);
+            list.Add(0x00);
+            list.Add(0x04);
             list.Add((byte)((extendedAddress >> 8) & 0xFF));
             list.Add((byte)((extendedAddress) & 0xFF));
             byte checksum = CalculateChecksum(list.ToArray());
@@ -51,7 +51,7 @@ namespace Z1FirmwareUpgrade.Util
             list.Add(length);
             list.Add((byte)((address >> 8) & 0xFF));
             list.Add((byte)((address) & 0xFF));
-            list.Add((byte)(0x00));
+            list.Add(0x00);
             for (int i = startInArray; i < (startInArray + length); i++)
             {
                 list.Add(data[i]);

@@ -37,10 +37,7 @@ namespace Z1FirmwareUpgrade.Util
 
         public static AppImage GetFileImage()
         {
-                var appImage = new AppImage();
-                
-            return appImage;
-            
+            return new AppImage();
         }
 
         public static AppImage ParseDataStruct(long appStartAddress, long appStopAddress,
@@ -109,7 +106,7 @@ namespace Z1FirmwareUpgrade.Util
 
                 if (picType == "33" || picType == "30" || picType == "24" || picType == "18j")
                 {
-                    DEST_FILE_SIZE = (long)(double)ACTUAL_DEST_FILE_SIZE;
+                    DEST_FILE_SIZE = ACTUAL_DEST_FILE_SIZE;
                     APP_OFFSET = ACTUAL_APP_OFFSET * 3 / 2;
                     APP_STOP = ACTUAL_APP_STOP * 3 / 2;
                 }
@@ -131,16 +128,10 @@ namespace Z1FirmwareUpgrade.Util
                   
                     appImagePtr = new AppImage(file_data.ToArray(), appOnlyHexData, configBytes, configWordStartAddress);
                 }
-                else
-                {
-                }
             }
             catch (Exception ex)
             {
                 appImagePtr = null;
-            }
-            finally
-            {
             }
             return appImagePtr;
         }
@@ -149,8 +140,6 @@ namespace Z1FirmwareUpgrade.Util
         {
             var appImage = new AppImage();
             var data = new ProgramData();
-
-            tVers = new byte[4];
 
             tVers = data.tVers;
             appImage.appDataForHex = data.appDataForHex;
