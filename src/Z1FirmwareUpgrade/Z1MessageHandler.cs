@@ -209,11 +209,11 @@ namespace Z1FirmwareUpgrade
                 using (var stream = await file.OpenAsync(PCLStorage.FileAccess.Read).ConfigureAwait(false))
                 {
                     var reader = new System.IO.BinaryReader(stream);
-                    byte[] buffer = new byte[16];
+                    byte[] buffer = new byte[Z1_DatabaseHandler.Z1_DatabaseRecord.RecordSize];
                     DB.Entries.Clear();
 
-                    int numRead = reader.Read(buffer, 0, 16);
-                    while (numRead == 16)
+                    int numRead = reader.Read(buffer, 0, Z1_DatabaseHandler.Z1_DatabaseRecord.RecordSize);
+                    while (numRead == Z1_DatabaseHandler.Z1_DatabaseRecord.RecordSize)
                     {
 
                         Z1_DatabaseHandler.Z1_DatabaseRecord dbr = new Z1_DatabaseHandler.Z1_DatabaseRecord();
@@ -224,7 +224,7 @@ namespace Z1FirmwareUpgrade
                             dbr.DataByte[d] = buffer[d + 2];
                         }
                         DB.AddRecord(dbr);
-                        numRead = reader.Read(buffer, 0, 16);
+                        numRead = reader.Read(buffer, 0, Z1_DatabaseHandler.Z1_DatabaseRecord.RecordSize);
                     }
 
                     reader.Dispose();

@@ -83,7 +83,7 @@ namespace Z1FirmwareUpgrade
                         this.MessageHandler.ResetDevice();
                         break;
                     }
-                    if (ackEnd[0] == 0x15)
+                    if (ackEnd[0] == Z1Messages.MSG_Nak)
                         continue;
                     /* verify */
                     deviceHandler.Listener.OnStatusUpdate("Verifying Program.");
@@ -97,13 +97,13 @@ namespace Z1FirmwareUpgrade
                         break;
                     }
                     deviceHandler.Listener.OnUpdateProgress(0);
-                    if (ackOutVerify[0] == 0x06 && ackOutVerify[2] == 0x9E)
+                    if (ackOutVerify[0] == Z1Messages.MSG_Ack && ackOutVerify[2] == Z1Messages.MSG_FirmwareUpgrade_NextPacket)
                     {
                         deviceHandler.Listener.OnStatusUpdate("Verify Failed-Bad RC: Power Cycle Z1 and Try Again!");
                         this.MessageHandler.ResetDevice();
                         break;
                     }
-                    else if (ackOutVerify[0] == 0x15)
+                    else if (ackOutVerify[0] == Z1Messages.MSG_Nak)
                     {
                         deviceHandler.Listener.OnUpdateProgress(0);
                         deviceHandler.Listener.OnStatusUpdate("Verify Failed: Power Cycle Z1 and Try Again!");
@@ -205,7 +205,7 @@ namespace Z1FirmwareUpgrade
                         break;
                     }
 
-                    if (ackOut[0] == 0x15)
+                    if (ackOut[0] == Z1Messages.MSG_Nak)
                         continue;
                     int percentComplete = (int)((double)index / upgradeImage.appDataForUpgrade.Length * 100);
                     deviceHandler.Listener.OnUpdateProgress( percentComplete);

@@ -99,7 +99,7 @@ namespace Z1_DatabaseHandler
         public void RecordToByteArray(Z1_DatabaseRecord tRec, out byte[] tRecArray)
         {
 
-            tRecArray = new byte[16];
+            tRecArray = new byte[Z1_DatabaseRecord.RecordSize];
             tRecArray[0] = Convert.ToByte(tRec.Type);
             tRecArray[1] = tRec.Number;
             for (int i = 0; i < 14; i++)
