@@ -20,7 +20,7 @@ namespace Z1FirmwareUpgrade
         private Z1MessageHandler MessageHandler { get; set; }
 
         private Version z1MinVersion = new Version("2.1.0.4");
-        private string dbFilePath;
+        private string dbFolderPath;
 
         public Z1UpgradeHandler(Z1DeviceFinder deviceFinder, Z1Connect.Listener.Z1DeviceEventListener listener)
         {
@@ -222,7 +222,7 @@ namespace Z1FirmwareUpgrade
         public async Task<bool> SaveDb(String tFilePath)
         {
             deviceHandler.Listener.OnUpdateProgress(0);
-            dbFilePath = tFilePath;
+            dbFolderPath = tFilePath;
             IFolder folder = await FileSystem.Current.GetFolderFromPathAsync(tFilePath);
             string name = "NitelogData_" + DateTime.Now.ToString("MM-dd-yyyy-HH.mm.ss") + ".zdb";
             IFile file = await folder.CreateFileAsync(name, CreationCollisionOption.ReplaceExisting);
